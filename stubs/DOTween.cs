@@ -4,18 +4,15 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace DG.Tweening
-{
-    public enum Ease
-    {
+namespace DG.Tweening {
+    public enum Ease {
         OutQuad,
         Linear,
         InQuad,
         InCubic
     }
 
-    public class Tween
-    {
+    public class Tween {
         internal object id;
         internal float delay, duration;
         internal bool unscaled;
@@ -29,31 +26,25 @@ namespace DG.Tweening
         public void Kill() => killed = true;
 
         /// <summary>Moves the tween on by dt; true once it is over.</summary>
-        internal virtual bool Step(float dt)
-        {
-            if (killed)
-            {
+        internal virtual bool Step(float dt) {
+            if (killed) {
                 return true;
             }
-            if (delay > 0)
-            {
+            if (delay > 0) {
                 delay -= dt;
-                if (delay > 0)
-                {
+                if (delay > 0) {
                     return false;
                 }
                 dt = -delay;
             }
-            if (!_started)
-            {
+            if (!_started) {
                 _started = true;
                 begin?.Invoke();
             }
             _elapsed += dt;
             float t = duration > 0 ? Math.Min(_elapsed / duration, 1) : 1;
             apply?.Invoke(ease == Ease.Linear ? t : ease == Ease.InQuad ? t * t : ease == Ease.InCubic ? t * t * t : t * (2 - t));
-            if (t < 1)
-            {
+            if (t < 1) {
                 return false;
             }
             killed = true;
@@ -62,17 +53,14 @@ namespace DG.Tweening
         }
     }
 
-    public class Tweener : Tween
-    {
+    public class Tweener : Tween {
     }
 
     /// <summary>Plays its tweens one after another on its own update; theirs is ignored, as in DOTween.</summary>
-    public class Sequence : Tween
-    {
+    public class Sequence : Tween {
         private readonly List<Tween> _tweens = new List<Tween>();
 
-        public Sequence Append(Tween tween)
-        {
+        public Sequence Append(Tween tween) {
             DOTween.Active.Remove(tween);
             _tweens.Add(tween);
             return this;
@@ -82,10 +70,8 @@ namespace DG.Tweening
 
         public Sequence AppendCallback(Action callback) => Append(new Tween { onComplete = callback });
 
-        internal override bool Step(float dt)
-        {
-            while (!killed && _tweens.Count > 0 && _tweens[0].Step(dt))
-            {
+        internal override bool Step(float dt) {
+            while (!killed && _tweens.Count > 0 && _tweens[0].Step(dt)) {
                 _tweens.RemoveAt(0);
                 dt = 0;
             }
@@ -93,20 +79,17 @@ namespace DG.Tweening
         }
     }
 
-    public static class DOTween
-    {
+    public static class DOTween {
         internal static readonly List<Tween> Active = new List<Tween>();
 
-        public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration)
-        {
+        public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration) {
             float start = 0;
             Tweener tweener = new Tweener { duration = duration, begin = () => start = getter(), apply = t => setter(start + (endValue - start) * t) };
             Active.Add(tweener);
             return tweener;
         }
 
-        public static Sequence Sequence()
-        {
+        public static Sequence Sequence() {
             Sequence sequence = new Sequence();
             Active.Add(sequence);
             return sequence;
@@ -114,53 +97,43 @@ namespace DG.Tweening
 
         public static void Kill(object id) => Active.FindAll(tween => Equals(tween.id, id)).ForEach(tween => tween.Kill());
 
-        internal static void Update()
-        {
-            foreach (Tween tween in Active.ToArray())
-            {
-                if (tween.Step(tween.unscaled ? Time.unscaledDeltaTime : Time.deltaTime))
-                {
+        internal static void Update() {
+            foreach (Tween tween in Active.ToArray()) {
+                if (tween.Step(tween.unscaled ? Time.unscaledDeltaTime : Time.deltaTime)) {
                     Active.Remove(tween);
                 }
             }
         }
     }
 
-    public static class TweenSettingsExtensions
-    {
-        public static T SetEase<T>(this T tween, Ease ease) where T : Tween
-        {
+    public static class TweenSettingsExtensions {
+        public static T SetEase<T>(this T tween, Ease ease) where T : Tween {
             tween.ease = ease;
             return tween;
         }
 
-        public static T SetUpdate<T>(this T tween, bool isIndependentUpdate) where T : Tween
-        {
+        public static T SetUpdate<T>(this T tween, bool isIndependentUpdate) where T : Tween {
             tween.unscaled = isIndependentUpdate;
             return tween;
         }
 
-        public static T SetDelay<T>(this T tween, float delay) where T : Tween
-        {
+        public static T SetDelay<T>(this T tween, float delay) where T : Tween {
             tween.delay = delay;
             return tween;
         }
 
-        public static T SetId<T>(this T tween, object id) where T : Tween
-        {
+        public static T SetId<T>(this T tween, object id) where T : Tween {
             tween.id = id;
             return tween;
         }
 
-        public static T OnComplete<T>(this T tween, Action action) where T : Tween
-        {
+        public static T OnComplete<T>(this T tween, Action action) where T : Tween {
             tween.onComplete = action;
             return tween;
         }
     }
 
-    public static class ShortcutExtensions
-    {
+    public static class ShortcutExtensions {
         private static readonly System.Random Random = new System.Random();
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
@@ -178,8 +151,7 @@ namespace DG.Tweening
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration) =>
             DOTween.To(() => target.localPosition.x, x => target.localPosition.x = x, endValue, duration);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
-        {
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) {
             Vector3 start = Vector3.zero;
             Tweener tweener = DOTween.To(() => 0, t => target.position = start + (endValue - start) * t, 1, duration);
             tweener.begin += () => start = target.position;
@@ -187,11 +159,9 @@ namespace DG.Tweening
         }
 
         /// <summary>Random offsets, fading out with the tween if asked; the camera is left where it was.</summary>
-        public static Tweener DOShakePosition(this Camera target, float duration, float strength, int vibrato, float randomness, bool fadeOut)
-        {
+        public static Tweener DOShakePosition(this Camera target, float duration, float strength, int vibrato, float randomness, bool fadeOut) {
             Vector3 offset = Vector3.zero;
-            return DOTween.To(() => 0, t =>
-            {
+            return DOTween.To(() => 0, t => {
                 target.transform.position -= offset;
                 offset = new Vector3((float)Random.NextDouble() * 2 - 1, (float)Random.NextDouble() * 2 - 1) * (t < 1 ? strength * (fadeOut ? 1 - t : 1) : 0);
                 target.transform.position += offset;

@@ -1,14 +1,11 @@
 // Stand-in for the Unity engine, not Unity itself: vectors, a rotation about z, colours and Mathf.
 using System;
 
-namespace UnityEngine
-{
-    public struct Vector2
-    {
+namespace UnityEngine {
+    public struct Vector2 {
         public float x, y;
 
-        public Vector2(float x, float y)
-        {
+        public Vector2(float x, float y) {
             this.x = x;
             this.y = y;
         }
@@ -22,12 +19,10 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
     }
 
-    public struct Vector3
-    {
+    public struct Vector3 {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z = 0)
-        {
+        public Vector3(float x, float y, float z = 0) {
             this.x = x;
             this.y = y;
             this.z = z;
@@ -49,8 +44,7 @@ namespace UnityEngine
     }
 
     /// <summary>A rotation about z only, which is all a 2D game turns.</summary>
-    public struct Quaternion
-    {
+    public struct Quaternion {
         private float _z;
 
         public static Quaternion identity => new Quaternion();
@@ -59,20 +53,17 @@ namespace UnityEngine
 
         public Vector3 eulerAngles => new Vector3(0, 0, (_z % 360 + 360) % 360);
 
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
+        public static Vector3 operator *(Quaternion q, Vector3 v) {
             double radians = q._z * Math.PI / 180;
             float cos = (float)Math.Cos(radians), sin = (float)Math.Sin(radians);
             return new Vector3(v.x * cos - v.y * sin, v.x * sin + v.y * cos, v.z);
         }
     }
 
-    public struct Color
-    {
+    public struct Color {
         public float r, g, b, a;
 
-        public Color(float r, float g, float b, float a = 1)
-        {
+        public Color(float r, float g, float b, float a = 1) {
             this.r = r;
             this.g = g;
             this.b = b;
@@ -80,8 +71,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Mathf
-    {
+    public static class Mathf {
         public static float Abs(float f) => Math.Abs(f);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static float Max(float a, float b) => Math.Max(a, b);

@@ -8,10 +8,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 
-namespace UnityEngine
-{
-    public class Object
-    {
+namespace UnityEngine {
+    public class Object {
         private static int _lastId;
         private readonly int _id = ++_lastId;
         public string name;
@@ -22,8 +20,7 @@ namespace UnityEngine
             Host.Copy(original, copy => copy.transform.Attach(parent));
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object =>
-            Host.Copy(original, copy =>
-            {
+            Host.Copy(original, copy => {
                 copy.transform.Attach(parent);
                 copy.transform.position = position;
                 copy.transform.rotation = rotation;
@@ -37,8 +34,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => Host.Live<T>().ToArray();
     }
 
-    public class GameObject : Object
-    {
+    public class GameObject : Object {
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene = !Host.MakingPrefab;
         internal Func<GameObject> recipe;
@@ -46,16 +42,13 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject(string name = "GameObject", params Type[] components)
-        {
+        public GameObject(string name = "GameObject", params Type[] components) {
             this.name = name;
-            if (inScene)
-            {
+            if (inScene) {
                 Host.Objects.Add(this);
             }
             transform = (Transform)AddComponent(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
-            foreach (Type type in components.Where(type => type != typeof(RectTransform)))
-            {
+            foreach (Type type in components.Where(type => type != typeof(RectTransform))) {
                 AddComponent(type);
             }
         }
@@ -64,29 +57,24 @@ namespace UnityEngine
 
         public bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public void SetActive(bool value)
-        {
+        public void SetActive(bool value) {
             bool wasActive = activeInHierarchy;
             _active = value;
-            if (wasActive && !value)
-            {
+            if (wasActive && !value) {
                 Host.Disable(this);
             }
-            else if (value)
-            {
+            else if (value) {
                 Host.Wake(this);
             }
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        private Component AddComponent(Type type)
-        {
+        private Component AddComponent(Type type) {
             Component component = (Component)Activator.CreateInstance(type);
             component.gameObject = this;
             components.Add(component);
-            if (component is Behaviour)
-            {
+            if (component is Behaviour) {
                 Host.Wake(this);
             }
             return component;
@@ -98,26 +86,21 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() => Tree(true).SelectMany(o => o.components.OfType<T>()).ToArray();
 
-        internal IEnumerable<GameObject> Tree(bool activeOnly)
-        {
-            if (activeOnly && !activeInHierarchy)
-            {
+        internal IEnumerable<GameObject> Tree(bool activeOnly) {
+            if (activeOnly && !activeInHierarchy) {
                 return Enumerable.Empty<GameObject>();
             }
             return new[] { this }.Concat(transform.children.SelectMany(child => child.gameObject.Tree(activeOnly)));
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Behaviour behaviour in components.OfType<Behaviour>().ToArray())
-            {
+        public void SendMessage(string methodName, object value) {
+            foreach (Behaviour behaviour in components.OfType<Behaviour>().ToArray()) {
                 Host.Call(behaviour, methodName, value);
             }
         }
     }
 
-    public class Component : Object
-    {
+    public class Component : Object {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
@@ -125,13 +108,10 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
+        public T GetComponentInParent<T>() {
+            for (Transform t = transform; t != null; t = t.parent) {
                 T component = t.GetComponent<T>();
-                if (component != null)
-                {
+                if (component != null) {
                     return component;
                 }
             }
@@ -139,19 +119,15 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
+    public class Behaviour : Component {
         public bool enabled = true;
         internal bool awoken, onEnabled, started;
     }
 
-    public class MonoBehaviour : Behaviour
-    {
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
+    public class MonoBehaviour : Behaviour {
+        public Coroutine StartCoroutine(IEnumerator routine) {
             Coroutine coroutine = new Coroutine { routine = routine, owner = this };
-            if (coroutine.Step())
-            {
+            if (coroutine.Step()) {
                 Host.Coroutines.Add(coroutine);
             }
             return coroutine;
@@ -162,8 +138,7 @@ namespace UnityEngine
         public void StopAllCoroutines() => Host.Coroutines.RemoveAll(coroutine => coroutine.owner == this);
     }
 
-    public class Coroutine
-    {
+    public class Coroutine {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
         private int _frame;
@@ -171,10 +146,8 @@ namespace UnityEngine
 
         internal bool Ready => _frame < Time.frameCount && Time.time >= _until;
 
-        internal bool Step()
-        {
-            if (!routine.MoveNext())
-            {
+        internal bool Step() {
+            if (!routine.MoveNext()) {
                 return false;
             }
             _frame = Time.frameCount;
@@ -183,20 +156,17 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSeconds
-    {
+    public class WaitForSeconds {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute
-    {
+    public class SerializeField : Attribute {
     }
 
     /// <summary>Position and rotation about z, kept local to the parent.</summary>
-    public class Transform : Component, IEnumerable
-    {
+    public class Transform : Component, IEnumerable {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform _parent;
         private float _angle;
@@ -204,11 +174,9 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         // Unity keeps the world position and rotation when the parent changes.
-        public Transform parent
-        {
+        public Transform parent {
             get => _parent;
-            set
-            {
+            set {
                 Vector3 worldPosition = position;
                 Quaternion worldRotation = rotation;
                 Attach(value);
@@ -217,8 +185,7 @@ namespace UnityEngine
             }
         }
 
-        internal void Attach(Transform newParent)
-        {
+        internal void Attach(Transform newParent) {
             _parent?.children.Remove(this);
             _parent = newParent;
             newParent?.children.Add(this);
@@ -226,20 +193,17 @@ namespace UnityEngine
 
         private float WorldAngle => (_parent?.WorldAngle ?? 0) + _angle;
 
-        public Quaternion localRotation
-        {
+        public Quaternion localRotation {
             get => Quaternion.Euler(0, 0, _angle);
             set => _angle = value.eulerAngles.z;
         }
 
-        public Quaternion rotation
-        {
+        public Quaternion rotation {
             get => Quaternion.Euler(0, 0, WorldAngle);
             set => _angle = value.eulerAngles.z - (_parent?.WorldAngle ?? 0);
         }
 
-        public Vector3 position
-        {
+        public Vector3 position {
             get => _parent == null ? localPosition : _parent.position + _parent.rotation * localPosition;
             set => localPosition = _parent == null ? value : Quaternion.Euler(0, 0, -_parent.WorldAngle) * (value - _parent.position);
         }
@@ -253,20 +217,17 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
-    public class RectTransform : Transform
-    {
+    public class RectTransform : Transform {
         public Vector2 sizeDelta;
 
-        public Vector2 anchoredPosition
-        {
+        public Vector2 anchoredPosition {
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
     }
 
     /// <summary>The stand-in's own entry, which plays the host's part; Unity has no such class.</summary>
-    public static class Host
-    {
+    public static class Host {
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         internal static readonly List<GameObject> Doomed = new List<GameObject>();
@@ -275,20 +236,17 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Builds a scene; as in Unity's scene load, Awake runs once the whole scene is built.</summary>
-        public static void Load(Action build)
-        {
+        public static void Load(Action build) {
             _deferWake++;
             build();
             _deferWake--;
-            foreach (GameObject root in Objects.Where(o => o.transform.parent == null).ToArray())
-            {
+            foreach (GameObject root in Objects.Where(o => o.transform.parent == null).ToArray()) {
                 Wake(root);
             }
         }
 
         /// <summary>A prefab asset: built outside the scene, and built again by the recipe for each copy.</summary>
-        public static GameObject Prefab(Func<GameObject> recipe)
-        {
+        public static GameObject Prefab(Func<GameObject> recipe) {
             MakingPrefab = true;
             GameObject prefab = recipe();
             MakingPrefab = false;
@@ -297,13 +255,10 @@ namespace UnityEngine
         }
 
         /// <summary>Sets fields, [SerializeField] ones too, as the editor would: name, value, name, value...</summary>
-        public static T Set<T>(T target, params object[] fields)
-        {
-            for (int i = 0; i < fields.Length; i += 2)
-            {
+        public static T Set<T>(T target, params object[] fields) {
+            for (int i = 0; i < fields.Length; i += 2) {
                 FieldInfo field = null;
-                for (Type type = target.GetType(); field == null; type = type.BaseType ?? throw new MissingFieldException((string)fields[i]))
-                {
+                for (Type type = target.GetType(); field == null; type = type.BaseType ?? throw new MissingFieldException((string)fields[i])) {
                     field = type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
                 }
                 field.SetValue(target, fields[i + 1]);
@@ -311,8 +266,7 @@ namespace UnityEngine
             return target;
         }
 
-        public static void Clear()
-        {
+        public static void Clear() {
             Objects.Clear();
             Coroutines.Clear();
             Doomed.Clear();
@@ -322,22 +276,18 @@ namespace UnityEngine
         }
 
         /// <summary>One frame: destroys, FixedUpdate and physics, coroutines, Update, LateUpdate, tweens, destroys.</summary>
-        public static void Frame(float seconds = 1 / 60f)
-        {
+        public static void Frame(float seconds = 1 / 60f) {
             DestroyDoomed();
             Time.frameCount++;
             Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
             Each("FixedUpdate");
-            foreach (Rigidbody2D body in Live<Rigidbody2D>())
-            {
+            foreach (Rigidbody2D body in Live<Rigidbody2D>()) {
                 body.Step(Time.deltaTime);
             }
-            foreach (Coroutine coroutine in Coroutines.ToArray())
-            {
-                if (Coroutines.Contains(coroutine) && coroutine.Ready && !coroutine.Step())
-                {
+            foreach (Coroutine coroutine in Coroutines.ToArray()) {
+                if (Coroutines.Contains(coroutine) && coroutine.Ready && !coroutine.Step()) {
                     Coroutines.Remove(coroutine);
                 }
             }
@@ -348,14 +298,11 @@ namespace UnityEngine
         }
 
         // Also at the start of a frame, for what was destroyed between frames by the host's own calls.
-        private static void DestroyDoomed()
-        {
-            foreach (GameObject doomed in Doomed.ToArray())
-            {
+        private static void DestroyDoomed() {
+            foreach (GameObject doomed in Doomed.ToArray()) {
                 Disable(doomed);
                 doomed.transform.Attach(null);
-                foreach (GameObject o in doomed.Tree(false))
-                {
+                foreach (GameObject o in doomed.Tree(false)) {
                     o.inScene = false;
                     Objects.Remove(o);
                 }
@@ -366,14 +313,10 @@ namespace UnityEngine
         internal static IEnumerable<T> Live<T>() =>
             Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
-        private static void Each(string message)
-        {
-            foreach (Behaviour behaviour in Live<Behaviour>())
-            {
-                if (behaviour.enabled && behaviour.awoken && behaviour.gameObject.activeInHierarchy)
-                {
-                    if (!behaviour.started)
-                    {
+        private static void Each(string message) {
+            foreach (Behaviour behaviour in Live<Behaviour>()) {
+                if (behaviour.enabled && behaviour.awoken && behaviour.gameObject.activeInHierarchy) {
+                    if (!behaviour.started) {
                         behaviour.started = true;
                         Call(behaviour, "Start");
                     }
@@ -382,8 +325,7 @@ namespace UnityEngine
             }
         }
 
-        internal static T Copy<T>(T original, Action<GameObject> place) where T : Object
-        {
+        internal static T Copy<T>(T original, Action<GameObject> place) where T : Object {
             GameObject prefab = original as GameObject ?? ((Component)(Object)original).gameObject;
             _deferWake++;
             GameObject copy = (prefab.recipe ?? throw new NotSupportedException("only a Host.Prefab is copied"))();
@@ -394,67 +336,52 @@ namespace UnityEngine
         }
 
         // Awake, then OnEnable, component by component; an Awake may deactivate its own object.
-        internal static void Wake(GameObject o)
-        {
-            if (_deferWake > 0 || !o.inScene || !o.activeInHierarchy)
-            {
+        internal static void Wake(GameObject o) {
+            if (_deferWake > 0 || !o.inScene || !o.activeInHierarchy) {
                 return;
             }
-            foreach (Behaviour behaviour in o.components.OfType<Behaviour>().ToArray())
-            {
-                if (!behaviour.awoken)
-                {
+            foreach (Behaviour behaviour in o.components.OfType<Behaviour>().ToArray()) {
+                if (!behaviour.awoken) {
                     behaviour.awoken = true;
                     Call(behaviour, "Awake");
                 }
-                if (!o.activeInHierarchy)
-                {
+                if (!o.activeInHierarchy) {
                     return;
                 }
-                if (behaviour.enabled && !behaviour.onEnabled)
-                {
+                if (behaviour.enabled && !behaviour.onEnabled) {
                     behaviour.onEnabled = true;
                     Call(behaviour, "OnEnable");
                 }
             }
-            foreach (Transform child in o.transform)
-            {
+            foreach (Transform child in o.transform) {
                 Wake(child.gameObject);
             }
         }
 
-        internal static void Disable(GameObject o)
-        {
-            foreach (Behaviour behaviour in o.components.OfType<Behaviour>().Where(b => b.onEnabled).ToArray())
-            {
+        internal static void Disable(GameObject o) {
+            foreach (Behaviour behaviour in o.components.OfType<Behaviour>().Where(b => b.onEnabled).ToArray()) {
                 behaviour.onEnabled = false;
                 Coroutines.RemoveAll(coroutine => coroutine.owner == behaviour);
                 Call(behaviour, "OnDisable");
             }
-            foreach (Transform child in o.transform)
-            {
+            foreach (Transform child in o.transform) {
                 Disable(child.gameObject);
             }
         }
 
         // Unity's messages may be private, and may be declared on a base class.
-        internal static void Call(Behaviour behaviour, string message, object value = null)
-        {
+        internal static void Call(Behaviour behaviour, string message, object value = null) {
             (Type, string) key = (behaviour.GetType(), message);
-            if (!Messages.TryGetValue(key, out MethodInfo method))
-            {
-                for (Type type = key.Item1; method == null && type != null; type = type.BaseType)
-                {
+            if (!Messages.TryGetValue(key, out MethodInfo method)) {
+                for (Type type = key.Item1; method == null && type != null; type = type.BaseType) {
                     method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
                 }
                 Messages[key] = method;
             }
-            try
-            {
+            try {
                 method?.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value });
             }
-            catch (TargetInvocationException e)
-            {
+            catch (TargetInvocationException e) {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
         }

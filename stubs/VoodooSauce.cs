@@ -3,8 +3,7 @@
 using System;
 using UnityEngine;
 
-public static class VoodooSauce
-{
+public static class VoodooSauce {
     public static bool GdprApplies;
     public static string PlayerCohort = "";
 
@@ -13,8 +12,7 @@ public static class VoodooSauce
     public static string GetPlayerCohort() => PlayerCohort;
 }
 
-public class CrossPromotionPlacer : MonoBehaviour
-{
+public class CrossPromotionPlacer : MonoBehaviour {
     public void Show() => gameObject.SetActive(true);
 
     public void Hide() => gameObject.SetActive(false);
