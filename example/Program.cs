@@ -16,24 +16,20 @@ public static class Program {
         float tapAngle = args.Length > 0 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float angle) ? angle : 43;
         VoodooSauce.PlayerCohort = args.Contains("--multiple-shots") ? "Multiple shots" : "";
         Scene scene = Scene.Load();
-        Console.WriteLine($"Tap at {AimAt(scene, tapAngle):0.0} degrees");
-        Console.WriteLine($"GDPR button shown: {scene.GdprButton.activeSelf}");
+        Console.WriteLine($"Tap at {AimAt(scene, tapAngle):0.0} degrees; GDPR button shown: {scene.GdprButton.activeSelf}");
         scene.Launcher.LaunchBall();
-        PlayerManager ball = Fly(scene, 1, true);
-        string grade = ball.transform.Cast<Transform>().Select(child => child.gameObject.name).First(name => name.EndsWith("ShootParticles"));
+        PlayerManager ball = Fly(scene, 1);
+        string grade = ball.GetComponentsInChildren<Transform>().Select(child => child.gameObject.name).First(name => name.EndsWith("ShootParticles"));
         Data.PlayerData data = Data.PlayerProgress.Instance.GetPlayerData();
-        Console.WriteLine($"Grade: {grade.Replace("ShootParticles", "")}; run over at x = {ball.transform.position.x:0.0}");
-        Console.WriteLine($"Score {scene.Score.text}, money {scene.Money.text}, best height {data.BestHeight:0.0} ft, Perfect shots {data.TotalPerfectsCount}");
+        Console.WriteLine($"{grade.Replace("ShootParticles", "")} shot; run over: score {scene.Score.text}, money {scene.Money.text}, best height {data.BestHeight:0.0} ft, Perfect shots {data.TotalPerfectsCount}");
 
         scene.SkinMenu.Show();
         Frames(60);
-        Console.WriteLine($"Skin menu shown: {scene.SkinMenu.gameObject.activeSelf}, previewing {SkinsManager.Instance.GetCurrentBallSkin().Id}");
         Drag(scene.BallsList, -340, -600);
         Frames(120);
-        Console.WriteLine($"Dragged the balls: {SkinsManager.Instance.GetCurrentBallSkin().Id} chosen");
         scene.LaunchersList.GetComponentsInChildren<Button>()[1].onClick.Invoke();
         Frames(60);
-        Console.WriteLine($"Clicked a launcher: {SkinsManager.Instance.GetCurrentSkin(Skin.SkinType.Launcher).Id} chosen");
+        Console.WriteLine($"Skin menu: dragged to ball {SkinsManager.Instance.GetCurrentBallSkin().Id}, clicked launcher {SkinsManager.Instance.GetCurrentSkin(Skin.SkinType.Launcher).Id}");
         scene.SkinMenu.OnBackButtonTriggered();
         Frames(60);
         Console.WriteLine($"Back: skin menu shown {scene.SkinMenu.gameObject.activeSelf}, new skins badge {scene.NewSkinsBadge.activeSelf}");
@@ -41,12 +37,11 @@ public static class Program {
         scene.LockedMessage.Show();
         Console.WriteLine($"\"{scene.LockedMessage.GetComponentInChildren<Text>().text}\" shown, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
         scene.LockedMessage.OnOkButtonTriggered();
-        Console.WriteLine($"OK: shown {scene.LockedMessage.gameObject.activeSelf}, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
         scene.Preloader.Show();
         Frames(30);
-        Console.WriteLine($"Purchase preloader shown, icon at {scene.Preloader.GetComponentInChildren<Image>().transform.rotation.eulerAngles.z:0} degrees");
+        Console.WriteLine($"OK, then the purchase preloader: icon at {scene.Preloader.GetComponentInChildren<Image>().transform.rotation.eulerAngles.z:0} degrees");
         scene.Preloader.Hide();
-        Console.WriteLine($"Purchase preloader hidden: shown {scene.Preloader.gameObject.activeSelf}, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
+        Console.WriteLine($"Preloader hidden: shown {scene.Preloader.gameObject.activeSelf}, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
     }
 
     public static void Frames(int count) {
@@ -70,9 +65,9 @@ public static class Program {
 
     /// <summary>
     /// Runs frames until the run ends: taps the first reshoot wheels that show at a Perfect angle,
-    /// and the fast-forward button when asked.
+    /// and the fast-forward button once it shows.
     /// </summary>
-    public static PlayerManager Fly(Scene scene, int perfectReshoots, bool fastForward) {
+    public static PlayerManager Fly(Scene scene, int perfectReshoots) {
         PlayerManager ball = null;
         for (int frame = 0; frame < 20000; frame++) {
             ball = ball ?? UnityEngine.Object.FindObjectOfType<PlayerManager>();
@@ -86,7 +81,7 @@ public static class Program {
                 Console.WriteLine($"Reshoot at {wheelAngle:0.0} degrees, {ball.transform.position.y:0.0} ft up");
                 ball.OnReshooterTriggered();
             }
-            if (fastForward && scene.FastForward.gameObject.activeSelf && Time.timeScale < 3) {
+            if (scene.FastForward.gameObject.activeSelf && Time.timeScale < 3) {
                 Console.WriteLine($"Bounce: fast forward at {ball.transform.position.x:0.0}");
                 scene.FastForward.onClick.Invoke();
             }

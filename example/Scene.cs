@@ -30,9 +30,9 @@ public class Scene {
         return scene;
     }
 
-    private static GameObject Make(string name, Transform parent = null, params Type[] components) {
+    private static GameObject Make(string name, GameObject parent = null, params Type[] components) {
         GameObject o = new GameObject(name, components);
-        o.transform.parent = parent;
+        o.transform.parent = parent?.transform;
         return o;
     }
 
@@ -40,7 +40,7 @@ public class Scene {
         return Host.Set(o.AddComponent<T>(), fields);
     }
 
-    private static GameObject Sprite(string name, Transform parent = null) {
+    private static GameObject Sprite(string name, GameObject parent = null) {
         GameObject o = Make(name, parent);
         o.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
         return o;
@@ -73,59 +73,59 @@ public class Scene {
         }
 
         GameObject canvas = Make("InGameCanvas", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(GraphicRaycaster));
-        Score = Make("Score", canvas.transform).AddComponent<Text>();
-        Money = Make("Money", canvas.transform).AddComponent<Text>();
-        NewSkinsBadge = Make("NewSkinsBadge", canvas.transform);
-        InGameUi = Add<InGameUi>(canvas, "_scoreText", Score, "_moneyText", Money, "_divingBar", Make("DivingBar", canvas.transform).AddComponent<Image>(), "_newSkinsBadge", NewSkinsBadge);
-        PerfectText = Make("PerfectText", canvas.transform);
+        Score = Make("Score", canvas).AddComponent<Text>();
+        Money = Make("Money", canvas).AddComponent<Text>();
+        NewSkinsBadge = Make("NewSkinsBadge", canvas);
+        InGameUi = Add<InGameUi>(canvas, "_scoreText", Score, "_moneyText", Money, "_divingBar", Make("DivingBar", canvas).AddComponent<Image>(), "_newSkinsBadge", NewSkinsBadge);
+        PerfectText = Make("PerfectText", canvas);
         PerfectText.SetActive(false);
-        FastForward = Make("FastForwardButton", canvas.transform).AddComponent<Button>();
+        FastForward = Make("FastForwardButton", canvas).AddComponent<Button>();
         FastForward.gameObject.SetActive(false);
-        GdprButton = Make("GDPRButton", canvas.transform);
+        GdprButton = Make("GDPRButton", canvas);
         GdprButton.AddComponent<GDPRButton>();
         GameManager gameManager = Add<GameManager>(Make("GameManager"), "_perfectText", PerfectText, "_fastForwardButton", FastForward.gameObject, "_fastForwardTimeScale", 3f);
         FastForward.onClick.AddListener(gameManager.OnFastForwardButtonTriggered);
 
         GameObject themes = Make("Themes");
-        Add<ThemeManager>(themes, "_backgrounds", new[] { Sprite("Bg0", themes.transform), Sprite("Bg1", themes.transform) },
-            "_perfectBackgrounds", new[] { Sprite("PerfectBg0", themes.transform), Sprite("PerfectBg1", themes.transform) });
+        Add<ThemeManager>(themes, "_backgrounds", new[] { Sprite("Bg0", themes), Sprite("Bg1", themes) },
+            "_perfectBackgrounds", new[] { Sprite("PerfectBg0", themes), Sprite("PerfectBg1", themes) });
         Add<Parallax>(Sprite("Clouds"), "_factor", 0.5f, "_feverFactor", 0.9f);
         GameObject planets = Make("Planets");
         for (int i = 0; i < 3; i++) {
-            Sprite("Planet" + i, planets.transform).transform.position = new Vector3(i * 5 - 5, 15 + i * 15);
+            Sprite("Planet" + i, planets).transform.position = new Vector3(i * 5 - 5, 15 + i * 15);
         }
-        Add<PlanetManager>(planets, "_distance", 30f);
+        Add<PlanetManager>(planets, "_distance", 15f);
         Sprite("BestHeightMarker").AddComponent<BestScoreManager>();
         Add<WindSoundManager>(Make("Wind", null, typeof(AudioSource)), "_fullVolumeSpeed", 30f);
 
         GameObject launcher = Make("Launcher");
         launcher.transform.position = new Vector3(0, 1);
-        GameObject cannon = Make("Cannon", launcher.transform);
-        GameObject perfectCannonParticles = Make("PerfectCannonParticles", cannon.transform);
+        GameObject cannon = Make("Cannon", launcher);
+        GameObject perfectCannonParticles = Make("PerfectCannonParticles", cannon);
         perfectCannonParticles.SetActive(false);
         Launcher = Add<LauncherDirectionManager>(cannon, "_minAngle", 0f, "_maxAngle", 80f, "_rotationSpeed", 1.5f, "_maxForce", 30f,
-            "_shootParticles", Particles("ShootParticles"), "_ballPrefab", BallPrefab(), "_ballSkinContainer", Make("BallSkinContainer", cannon.transform).transform,
-            "_arrow", Sprite("Arrow", cannon.transform), "_powerWheel", Sprite("PowerWheel", launcher.transform), "_cannonAnimator", cannon.AddComponent<Animator>(),
+            "_shootParticles", Particles("ShootParticles"), "_ballPrefab", BallPrefab(), "_ballSkinContainer", Make("BallSkinContainer", cannon).transform,
+            "_arrow", Sprite("Arrow", cannon), "_powerWheel", Sprite("PowerWheel", launcher), "_cannonAnimator", cannon.AddComponent<Animator>(),
             "_perfectCannonParticles", new List<GameObject> { perfectCannonParticles });
-        Add<SkinsManager>(Make("Skins"), "_launcherSkinContainer", Make("LauncherSkinContainer", launcher.transform).transform, "_skins", new[] {
+        Add<SkinsManager>(Make("Skins"), "_launcherSkinContainer", Make("LauncherSkinContainer", launcher).transform, "_skins", new[] {
             SkinPrefab("Ball.Classic", Skin.SkinType.Ball), SkinPrefab("Ball.Gold", Skin.SkinType.Ball), SkinPrefab("Ball.Planet", Skin.SkinType.Ball),
             SkinPrefab("Launcher.Classic", Skin.SkinType.Launcher), SkinPrefab("Launcher.Wood", Skin.SkinType.Launcher)
         });
 
         GameObject menuCanvas = Make("SkinMenuCanvas", null, typeof(RectTransform), typeof(Canvas));
         menuCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
-        GameObject menu = Make("SkinMenu", menuCanvas.transform, typeof(RectTransform));
-        Transform content = Make("Content", menu.transform, typeof(RectTransform)).transform;
+        GameObject menu = Make("SkinMenu", menuCanvas, typeof(RectTransform));
+        GameObject content = Make("Content", menu, typeof(RectTransform));
         BallsList = List("BallsList", content, Skin.SkinType.Ball);
         LaunchersList = List("LaunchersList", content, Skin.SkinType.Launcher);
-        SkinMenu = Add<SkinMenuManager>(menu, "_content", content, "_camera", cameraManager, "_ingameCanvasGroup", canvas.GetComponent<CanvasGroup>(),
+        SkinMenu = Add<SkinMenuManager>(menu, "_content", content.transform, "_camera", cameraManager, "_ingameCanvasGroup", canvas.GetComponent<CanvasGroup>(),
             "_ballsList", BallsList, "_launchersList", LaunchersList, "_closeButtonCanvasGroup", Make("CloseButton", content, typeof(CanvasGroup)).GetComponent<CanvasGroup>(),
-            "_crossPromotionManager", Make("CrossPromotion", canvas.transform).AddComponent<CrossPromotionPlacer>());
+            "_crossPromotionManager", Make("CrossPromotion", canvas).AddComponent<CrossPromotionPlacer>());
 
-        GameObject locked = Make("NewWorldLockedMessage", canvas.transform);
-        LockedMessage = Add<NewWorldLockedMessage>(locked, "_newWorldText", Make("Text", locked.transform).AddComponent<Text>());
-        GameObject preloader = Make("PurchasePopupPreloader", canvas.transform);
-        Preloader = Add<PurchasePopupPreloader>(preloader, "_loadingIcon", Make("LoadingIcon", preloader.transform).AddComponent<Image>());
+        GameObject locked = Make("NewWorldLockedMessage", canvas);
+        LockedMessage = Add<NewWorldLockedMessage>(locked, "_newWorldText", Make("Text", locked).AddComponent<Text>());
+        GameObject preloader = Make("PurchasePopupPreloader", canvas);
+        Preloader = Add<PurchasePopupPreloader>(preloader, "_loadingIcon", Make("LoadingIcon", preloader).AddComponent<Image>());
     }
 
     private static GameObject BallPrefab() {
@@ -136,33 +136,32 @@ public class Scene {
             Rigidbody2D body = ball.GetComponent<Rigidbody2D>();
             body.sharedMaterial = new PhysicsMaterial2D { bounciness = 0.5f, friction = 0.4f };
             body.drag = 0.05f;
-            GameObject perfectSkin = Sprite("PerfectSkin", ball.transform);
+            GameObject baseSkin = Sprite("BaseSkin", ball), perfectSkin = Sprite("PerfectSkin", ball);
             perfectSkin.SetActive(false);
-            GameObject wheel = Sprite("ReshootWheel", ball.transform);
+            GameObject wheel = Sprite("ReshootWheel", ball);
             wheel.AddComponent<NonRotatingBehaviour>();
-            Add<InGameReshooter>(Sprite("ReshootArrow", wheel.transform), "_minAngle", 10f, "_maxAngle", 80f, "_rotationSpeed", 60f);
+            Add<InGameReshooter>(Sprite("ReshootArrow", wheel), "_minAngle", 10f, "_maxAngle", 80f, "_rotationSpeed", 60f);
             Add<PlayerManager>(ball, "_perfectShootParticles", perfect, "_okShootParticles", ok, "_shittyShootParticles", bad,
-                "_diveTrail", Make("DiveTrail", ball.transform), "_baseSkin", Sprite("BaseSkin", ball.transform), "_perfectSkin", perfectSkin,
-                "_skinContainer", Make("SkinContainer", ball.transform).transform, "_splashParticles", splash, "_reshootWheel", wheel, "_shootParticles", shoot);
-            GameObject trail = Make("SpeedTrail", ball.transform);
+                "_diveTrail", Make("DiveTrail", ball), "_baseSkin", baseSkin, "_perfectSkin", perfectSkin,
+                "_skinContainer", Make("SkinContainer", ball).transform, "_splashParticles", splash, "_reshootWheel", wheel, "_shootParticles", shoot);
+            GameObject trail = Make("SpeedTrail", ball);
             trail.AddComponent<FollowPlayerObject>();
             Add<RotationController>(trail, "_type", RotationController.Type.WithVelocity, "_playerBody", body);
-            Add<RotationController>(Make("Shine", ball.transform), "_type", RotationController.Type.WithPhysics, "_playerTransform", ball.transform);
-            Add<RotationController>(Make("Halo", ball.transform), "_type", RotationController.Type.WithFactor, "_playerTransform", ball.transform, "_factor", 0.5f);
-            Add<ScaleWithY>(Make("Glow", ball.transform), "_minSize", 1f, "_maxSize", 3f, "_minSizeY", 0f, "_maxSizeY", 50f);
+            Add<RotationController>(Make("Shine", ball), "_type", RotationController.Type.WithPhysics, "_playerTransform", ball.transform);
+            Add<ScaleWithY>(Make("Glow", ball), "_minSize", 1f, "_maxSize", 3f, "_minSizeY", 0f, "_maxSizeY", 50f);
             return ball;
         });
     }
 
-    private static SkinsList List(string name, Transform parent, Skin.SkinType type) {
+    private static SkinsList List(string name, GameObject parent, Skin.SkinType type) {
         GameObject list = Make(name, parent, typeof(RectTransform));
-        list.AddComponent<ScrollRect>().content = (RectTransform)Make("Content", list.transform, typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
+        list.AddComponent<ScrollRect>().content = (RectTransform)Make("Content", list, typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
         list.GetComponent<ScrollRect>().content.GetComponent<HorizontalLayoutGroup>().spacing = 40;
         GameObject item = Host.Prefab(() => {
             GameObject o = Make("Item", null, typeof(RectTransform), typeof(Button));
             ((RectTransform)o.transform).sizeDelta = new Vector2(300, 300);
-            Add<SkinsListItemRenderer>(o, "MainContent", Make("MainContent", o.transform, typeof(RectTransform)).transform,
-                "_badge", Make("Badge", o.transform).AddComponent<Image>(), "_newMarker", Make("New", o.transform));
+            Add<SkinsListItemRenderer>(o, "MainContent", Make("MainContent", o, typeof(RectTransform)).transform,
+                "_badge", Make("Badge", o).AddComponent<Image>(), "_newMarker", Make("New", o));
             return o;
         });
         return Add<SkinsList>(list, "_skinType", type, "_itemRendererPrefab", item.GetComponent<SkinsListItemRenderer>(), "_maxVelocityForSnapping", 50f, "_snapDuration", 0.25f);
