@@ -32,16 +32,16 @@ public static class Program {
         Console.WriteLine($"Skin menu: dragged to ball {SkinsManager.Instance.GetCurrentBallSkin().Id}, clicked launcher {SkinsManager.Instance.GetCurrentSkin(Skin.SkinType.Launcher).Id}");
         scene.SkinMenu.OnBackButtonTriggered();
         Frames(60);
-        Console.WriteLine($"Back: skin menu shown {scene.SkinMenu.gameObject.activeSelf}, new skins badge {scene.NewSkinsBadge.activeSelf}");
+        Console.WriteLine($"Back: menu shown {scene.SkinMenu.gameObject.activeSelf}, new skins badge {scene.NewSkinsBadge.activeSelf}");
 
         scene.LockedMessage.Show();
         Console.WriteLine($"\"{scene.LockedMessage.GetComponentInChildren<Text>().text}\" shown, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
         scene.LockedMessage.OnOkButtonTriggered();
         scene.Preloader.Show();
         Frames(30);
-        Console.WriteLine($"OK, then the purchase preloader: icon at {scene.Preloader.GetComponentInChildren<Image>().transform.rotation.eulerAngles.z:0} degrees");
+        Console.WriteLine($"Preloader shown, icon at {scene.Preloader.GetComponentInChildren<Image>().transform.rotation.eulerAngles.z:0} degrees");
         scene.Preloader.Hide();
-        Console.WriteLine($"Preloader hidden: shown {scene.Preloader.gameObject.activeSelf}, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
+        Console.WriteLine($"Preloader hidden {!scene.Preloader.gameObject.activeSelf}, popup flag {PopupManager.Instance.GetHasPopupDisplayed()}");
     }
 
     public static void Frames(int count) {
@@ -70,7 +70,9 @@ public static class Program {
     public static PlayerManager Fly(Scene scene, int perfectReshoots) {
         PlayerManager ball = null;
         for (int frame = 0; frame < 20000; frame++) {
-            ball = ball ?? UnityEngine.Object.FindObjectOfType<PlayerManager>();
+            if (ball == null && (ball = UnityEngine.Object.FindObjectOfType<PlayerManager>()) != null) {
+                Console.WriteLine($"Launch force {ball.GetComponent<Rigidbody2D>().velocity.magnitude:0.00}");
+            }
             Rigidbody2D body = ball?.GetComponent<Rigidbody2D>();
             if (body != null && (!body.simulated || body.isKinematic)) {
                 break;

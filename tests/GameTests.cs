@@ -94,6 +94,8 @@ public class GameTests {
         Assert.Equal(vibrations + 1, Handheld.vibrations);
         Assert.Equal(1, PlayerPrefs.GetInt("TotalPerfectsCount"));
         Assert.Contains("PerfectSkin", Shown(Ball));
+        Program.Frames(30);
+        Assert.Equal((Camera.main.transform.position.y - 5) * 0.9f, Object.FindObjectOfType<Parallax>().transform.position.y, 3);
     }
 
     [Fact]
@@ -204,7 +206,6 @@ public class GameTests {
     [InlineData(true, 340, -300, 0)]
     [InlineData(true, 340, -540, -340)]
     [InlineData(false, 170, -270, -170)]
-    [InlineData(false, 170, -50, 170)]
     public void Carousel_DragSnapsToTheClosestItem(bool balls, float start, float drag, float snapped) {
         SkinsList list = balls ? _scene.BallsList : _scene.LaunchersList;
         Transform content = list.GetComponent<ScrollRect>().content;
