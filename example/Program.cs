@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program {
     public static void Main(string[] args) {
-        float tapAngle = args.Length > 0 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float angle) ? angle : 43;
+        float tapAngle = args.Length > 0 && float.TryParse(args[0], CultureInfo.InvariantCulture, out float angle) ? angle : 43;
         VoodooSauce.PlayerCohort = args.Contains("--multiple-shots") ? "Multiple shots" : "";
         Scene scene = Scene.Load();
         Console.WriteLine($"Tap at {AimAt(scene, tapAngle):0.0} degrees; GDPR button shown: {scene.GdprButton.activeSelf}");

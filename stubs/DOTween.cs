@@ -6,12 +6,7 @@ using UnityEngine;
 
 namespace DG.Tweening;
 
-public enum Ease {
-    OutQuad,
-    Linear,
-    InQuad,
-    InCubic
-}
+public enum Ease { OutQuad, Linear, InQuad, InCubic }
 
 public class Tween {
     internal object id;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, not Unity itself: time, saved preferences, the log, the screen, the
-// camera, sprites, sound, the device, and plain 2D physics with a flat ground at y = 0.
+// camera, canvases, sprites, sound, the device, and plain 2D physics with a flat ground at y = 0.
 using System;
 using System.Collections.Generic;
 
@@ -55,6 +55,13 @@ public class Animator : Behaviour {
     public void Rebind() => trigger = null;
 }
 
+public class Canvas : Behaviour {
+}
+
+public class CanvasGroup : Behaviour {
+    public float alpha = 1;
+}
+
 public class Sprite : Object {
 }
 
@@ -82,10 +89,7 @@ public class AudioSource : Behaviour {
     public void PlayOneShot(AudioClip clip, float volumeScale) => played.Add((clip, volumeScale));
 }
 
-public enum ForceMode2D {
-    Force,
-    Impulse
-}
+public enum ForceMode2D { Force, Impulse }
 
 public class PhysicsMaterial2D : Object {
     public float bounciness, friction;

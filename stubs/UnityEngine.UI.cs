@@ -1,12 +1,27 @@
-// Stand-in for Unity's UI and event system, not Unity itself: the widgets the game's scripts use, a
-// scroll view whose content glides with its velocity, and a horizontal layout.
+// Stand-in for Unity's UI, not Unity itself: the widgets the game's scripts use, a scroll view whose
+// content glides with its velocity, and a horizontal layout.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Events;
 
-namespace UnityEngine.Events {
-    public class UnityEvent {
+namespace UnityEngine.UI;
+
+public class GraphicRaycaster : Behaviour {
+}
+
+public class Text : Behaviour {
+    public string text;
+}
+
+public class Image : Behaviour {
+    public Sprite sprite;
+    public float fillAmount = 1;
+}
+
+public class Button : Behaviour {
+    public readonly ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+    public class ButtonClickedEvent {
         private readonly List<Action> _listeners = new List<Action>();
 
         public void AddListener(Action call) => _listeners.Add(call);
@@ -15,81 +30,41 @@ namespace UnityEngine.Events {
     }
 }
 
-namespace UnityEngine.EventSystems {
-    public class PointerEventData {
-    }
+public class RectOffset {
+    public int left, right;
+}
 
-    public interface IBeginDragHandler {
-        void OnBeginDrag(PointerEventData eventData);
-    }
+public class HorizontalLayoutGroup : Behaviour {
+    public RectOffset padding = new RectOffset();
+    public float spacing;
+}
 
-    public interface IEndDragHandler {
-        void OnEndDrag(PointerEventData eventData);
+/// <summary>After a drag the content keeps its velocity, which decays as Unity's inertia does.</summary>
+public class ScrollRect : Behaviour {
+    public RectTransform content;
+    public Vector2 velocity;
+    public float decelerationRate = 0.135f;
+
+    private void LateUpdate() {
+        content.localPosition += (Vector3)(velocity * Time.unscaledDeltaTime);
+        velocity *= (float)Math.Pow(decelerationRate, Time.unscaledDeltaTime);
+        if (velocity.magnitude < 1) {
+            velocity = Vector2.zero;
+        }
     }
 }
 
-namespace UnityEngine {
-    public class Canvas : Behaviour {
-    }
-
-    public class CanvasGroup : Behaviour {
-        public float alpha = 1;
-    }
-}
-
-namespace UnityEngine.UI {
-    public class GraphicRaycaster : Behaviour {
-    }
-
-    public class Text : Behaviour {
-        public string text;
-    }
-
-    public class Image : Behaviour {
-        public Sprite sprite;
-        public float fillAmount = 1;
-    }
-
-    public class Button : Behaviour {
-        public readonly UnityEvent onClick = new UnityEvent();
-    }
-
-    public class RectOffset {
-        public int left, right;
-    }
-
-    public class HorizontalLayoutGroup : Behaviour {
-        public RectOffset padding = new RectOffset();
-        public float spacing;
-    }
-
-    /// <summary>After a drag the content keeps its velocity, which decays as Unity's inertia does.</summary>
-    public class ScrollRect : Behaviour {
-        public RectTransform content;
-        public Vector2 velocity;
-        public float decelerationRate = 0.135f;
-
-        private void LateUpdate() {
-            content.localPosition += (Vector3)(velocity * Time.unscaledDeltaTime);
-            velocity *= (float)Math.Pow(decelerationRate, Time.unscaledDeltaTime);
-            if (velocity.magnitude < 1) {
-                velocity = Vector2.zero;
-            }
+public static class LayoutRebuilder {
+    /// <summary>Lays the active children out left to right, centred on the content's pivot.</summary>
+    public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) {
+        HorizontalLayoutGroup group = layoutRoot.GetComponent<HorizontalLayoutGroup>();
+        RectTransform[] items = layoutRoot.children.OfType<RectTransform>().Where(item => item.gameObject.activeSelf).ToArray();
+        float width = group.padding.left + group.padding.right + items.Sum(item => item.sizeDelta.x) + group.spacing * Math.Max(0, items.Length - 1);
+        float x = group.padding.left - width / 2;
+        foreach (RectTransform item in items) {
+            item.localPosition = new Vector3(x + item.sizeDelta.x / 2, item.localPosition.y);
+            x += item.sizeDelta.x + group.spacing;
         }
-    }
-
-    public static class LayoutRebuilder {
-        /// <summary>Lays the active children out left to right, centred on the content's pivot.</summary>
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) {
-            HorizontalLayoutGroup group = layoutRoot.GetComponent<HorizontalLayoutGroup>();
-            RectTransform[] items = layoutRoot.children.OfType<RectTransform>().Where(item => item.gameObject.activeSelf).ToArray();
-            float width = group.padding.left + group.padding.right + items.Sum(item => item.sizeDelta.x) + group.spacing * Math.Max(0, items.Length - 1);
-            float x = group.padding.left - width / 2;
-            foreach (RectTransform item in items) {
-                item.localPosition = new Vector3(x + item.sizeDelta.x / 2, item.localPosition.y);
-                x += item.sizeDelta.x + group.spacing;
-            }
-            layoutRoot.sizeDelta = new Vector2(width, layoutRoot.sizeDelta.y);
-        }
+        layoutRoot.sizeDelta = new Vector2(width, layoutRoot.sizeDelta.y);
     }
 }

@@ -265,8 +265,7 @@ public static class Host {
         Coroutines.Clear();
         Doomed.Clear();
         DG.Tweening.DOTween.Active.Clear();
-        Time.time = 0;
-        Time.timeScale = 1;
+            Time.timeScale = 1;
     }
 
     /// <summary>One frame: destroys, FixedUpdate and physics, coroutines, Update, LateUpdate, tweens, destroys.</summary>

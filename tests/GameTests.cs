@@ -35,17 +35,19 @@ public class GameTests {
         _scene.Launcher.transform.parent.rotation = Quaternion.Euler(0, 0, launcherAngle);
         _scene.Launcher.transform.rotation = Quaternion.Euler(0, 0, arrowAngle);
         _scene.Launcher.LaunchBall();
-        while (Ball == null) {
-            Host.Frame();
-        }
+        FramesUntil(() => Ball != null);
         return Body.velocity.magnitude;
     }
 
-    private void WaitForReshooter(bool shown) {
-        while (Ball.GetComponentInChildren<InGameReshooter>() == null == shown) {
+    // Fails, rather than hangs, when what a job should bring about never comes.
+    private static void FramesUntil(System.Func<bool> condition) {
+        for (int frame = 0; !condition(); frame++) {
+            Assert.True(frame < 3000);
             Host.Frame();
         }
     }
+
+    private static void WaitForReshooter(bool shown) => FramesUntil(() => Ball.GetComponentInChildren<InGameReshooter>() != null == shown);
 
     [Fact]
     public void Aim_ArrowSwingsBetweenItsMinAndMaxAngles() {
@@ -142,9 +144,7 @@ public class GameTests {
     [Fact]
     public void Bounce_ShowsFastForwardAndPlaysTheBounceByTheImpact() {
         Shoot(30);
-        while (!_scene.FastForward.gameObject.activeSelf) {
-            Host.Frame();
-        }
+        FramesUntil(() => _scene.FastForward.gameObject.activeSelf);
         Assert.Equal("BallBounce", _scene.Sounds.played.Last().clip.name);
         Ball.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = new Vector2(0, 15) });
         Assert.Equal(0.5f, _scene.Sounds.played.Last().volume);
