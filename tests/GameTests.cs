@@ -85,6 +85,7 @@ public class GameTests {
     [Fact]
     public void PerfectShot_SlowsTimeShowsThePerfectWorldAndCountsIt() {
         int vibrations = Handheld.vibrations;
+        Assert.False(ThemeManager.Instance.GetPerfectBg().activeSelf);
         _scene.Launcher.transform.rotation = Quaternion.Euler(0, 0, 43);
         _scene.Launcher.LaunchBall();
         Program.Frames(15);
@@ -116,7 +117,7 @@ public class GameTests {
         Assert.InRange(best, 30, Ball.transform.position.y + 1);
         Assert.Equal(Mathf.RoundToInt(best) + "ft", _scene.Score.text);
         Assert.Equal(Ball.transform.position.y, Camera.main.transform.position.y);
-        Assert.True(Object.FindObjectOfType<WindSoundManager>().GetComponent<AudioSource>().volume > 0.5f);
+        Assert.Equal(Body.velocity.magnitude / 30, Object.FindObjectOfType<WindSoundManager>().GetComponent<AudioSource>().volume, 3);
         Assert.Equal(Ball.transform.position.y, Object.FindObjectOfType<BestScoreManager>().transform.position.y);
         Assert.All(Object.FindObjectOfType<PlanetManager>().GetComponentsInChildren<SpriteRenderer>(),
             planet => Assert.True(planet.transform.position.y >= Ball.transform.position.y - 15));
@@ -130,11 +131,12 @@ public class GameTests {
         Program.Frames(30);
         Assert.Equal(0.1f, Time.timeScale, 3);
         InGameReshooter arrow = Ball.GetComponentInChildren<InGameReshooter>();
+        float angle = arrow.GetCurrentRotation().eulerAngles.z;
+        Assert.InRange(angle, 38, 42); // 30 degrees in half a real second, whatever the slow motion
         Assert.Equal(0, arrow.transform.parent.rotation.eulerAngles.z);
-        arrow.transform.localRotation = Quaternion.Euler(0, 0, 42);
         float speed = Body.velocity.y;
         Ball.OnReshooterTriggered();
-        Assert.Equal(speed + 36 * (float)System.Math.Sin(42 * System.Math.PI / 180), Body.velocity.y, 2);
+        Assert.Equal(speed + 36 * (float)System.Math.Sin(angle * System.Math.PI / 180), Body.velocity.y, 2);
         WaitForReshooter(true);
         WaitForReshooter(false);
         Program.Frames(30);
