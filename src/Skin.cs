@@ -28,8 +28,8 @@ public class Skin : MonoBehaviour {
     }
 
     public void MarkAsNew() {
-        // MarkAsNew and MarkAsSeen check the cached field without loading it first, so calling
-        // either before IsNew may skip or repeat a write.
+        // Checks the cached field without loading it first, so calling it before IsNew may repeat a
+        // write.
         if (_isNew) {
             return;
         }
@@ -39,7 +39,7 @@ public class Skin : MonoBehaviour {
     }
 
     public void MarkAsSeen() {
-        if (!_isNew) {
+        if (!IsNew()) {
             return;
         }
 

@@ -65,6 +65,10 @@ public class SkinMenuManager : MonoBehaviour
 		
 		_shown = true;
 		
+		// Stops a close still running, whose end would hide this menu.
+		_content.DOKill();
+		_ingameCanvasGroup.DOKill();
+		
 		// The panel starts off to the right, at 80% of the screen width, and slides in from there.
 		_content.anchoredPosition = new Vector3(Screen.width * 0.8f, _content.anchoredPosition.y);
 		

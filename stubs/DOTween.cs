@@ -9,7 +9,7 @@ namespace DG.Tweening;
 public enum Ease { OutQuad, Linear, InQuad, InCubic }
 
 public class Tween {
-    internal object id;
+    internal object id, target;
     internal float delay, duration;
     internal bool unscaled;
     internal Ease ease;
@@ -91,7 +91,7 @@ public static class DOTween {
         return sequence;
     }
 
-    public static void Kill(object id) => Active.FindAll(tween => Equals(tween.id, id)).ForEach(tween => tween.Kill());
+    public static void Kill(object id) => Active.FindAll(tween => Equals(tween.id, id) || tween.target == id).ForEach(tween => tween.Kill());
 
     internal static void Update() {
         foreach (Tween tween in Active.ToArray()) {
@@ -106,6 +106,7 @@ public static class TweenSettingsExtensions {
     public static T SetEase<T>(this T tween, Ease ease) where T : Tween => With(tween, () => tween.ease = ease);
     public static T SetUpdate<T>(this T tween, bool isIndependentUpdate) where T : Tween => With(tween, () => tween.unscaled = isIndependentUpdate);
     public static T SetDelay<T>(this T tween, float delay) where T : Tween => With(tween, () => tween.delay = delay);
+    public static T SetTarget<T>(this T tween, object target) where T : Tween => With(tween, () => tween.target = target);
     public static T SetId<T>(this T tween, object id) where T : Tween => With(tween, () => tween.id = id);
     public static T OnComplete<T>(this T tween, Action action) where T : Tween => With(tween, () => tween.onComplete = action);
 
@@ -122,13 +123,16 @@ public static class ShortcutExtensions {
         DOTween.To(() => target.color.a, a => target.color.a = a, endValue, duration);
 
     public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-        DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration);
+        DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration).SetTarget(target);
 
     public static Tweener DOOrthoSize(this Camera target, float endValue, float duration) =>
         DOTween.To(() => target.orthographicSize, size => target.orthographicSize = size, endValue, duration);
 
     public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration) =>
-        DOTween.To(() => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue, duration);
+        DOTween.To(() => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue, duration)
+            .SetTarget(target);
+
+    public static void DOKill(this Component target) => DOTween.Kill(target);
 
     public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration) =>
         DOTween.To(() => target.localPosition.x, x => target.localPosition.x = x, endValue, duration);

@@ -227,7 +227,6 @@ public static class Host {
     internal static bool MakingPrefab;
     private static int _deferWake;
     private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-    private static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
 
     /// <summary>Builds a scene; as in Unity's scene load, Awake runs once the whole scene is built.</summary>
     public static void Load(Action build) {
@@ -265,7 +264,7 @@ public static class Host {
         Coroutines.Clear();
         Doomed.Clear();
         DG.Tweening.DOTween.Active.Clear();
-            Time.timeScale = 1;
+        Time.timeScale = 1;
     }
 
     /// <summary>One frame: destroys, FixedUpdate and physics, coroutines, Update, LateUpdate, tweens, destroys.</summary>
@@ -364,12 +363,9 @@ public static class Host {
 
     // Unity's messages may be private, and may be declared on a base class.
     internal static void Call(Behaviour behaviour, string message, object value = null) {
-        (Type, string) key = (behaviour.GetType(), message);
-        if (!Messages.TryGetValue(key, out MethodInfo method)) {
-            for (Type type = key.Item1; method == null && type != null; type = type.BaseType) {
-                method = type.GetMethod(message, Declared);
-            }
-            Messages[key] = method;
+        MethodInfo method = null;
+        for (Type type = behaviour.GetType(); method == null && type != null; type = type.BaseType) {
+            method = type.GetMethod(message, Declared);
         }
         try {
             method?.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value });

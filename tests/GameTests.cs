@@ -188,6 +188,11 @@ public class GameTests {
         Assert.False(_scene.SkinMenu.gameObject.activeSelf);
         Assert.Equal(0, Camera.main.transform.position.x, 3);
         Assert.True(_scene.NewSkinsBadge.activeSelf);
+        _scene.SkinMenu.Show();
+        _scene.SkinMenu.OnBackButtonTriggered();
+        _scene.SkinMenu.Show();
+        Program.Frames(30);
+        Assert.True(_scene.SkinMenu.gameObject.activeSelf && inGame.alpha == 0 && !inGame.GetComponent<GraphicRaycaster>().enabled);
     }
 
     [Fact]

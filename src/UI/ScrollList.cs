@@ -215,7 +215,7 @@ namespace UI
 			
 			int closestItemIndex = Mathf.Clamp(Mathf.RoundToInt(contentX / _pageWidth), 0, _itemRenderers.Count - 1);
 					
-			return _itemRenderers[closestItemIndex];
+			return _itemRenderers.Count > 0 ? _itemRenderers[closestItemIndex] : null;
 		}
 		
 		private void ScrollToItem(ItemRenderer itemRenderer, float duration)
