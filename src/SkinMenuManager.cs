@@ -65,7 +65,7 @@ public class SkinMenuManager : MonoBehaviour
 		
 		_shown = true;
 		
-		// Stops a close still running, whose end would hide this menu.
+		// Stops a close still running, whose tweens would undo this opening.
 		_content.DOKill();
 		_ingameCanvasGroup.DOKill();
 		
