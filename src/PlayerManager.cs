@@ -60,7 +60,7 @@ public class PlayerManager : MonoBehaviour {
         // A new material is built so the upgrade bounce is not written into the shared asset that
         // other bodies use.
         PhysicsMaterial2D material = new PhysicsMaterial2D();
-        material.bounciness = _body.sharedMaterial.bounciness + Gameplay.Upgrades.Instance.GetBouncinessIncrementForcurrentLevel();
+        material.bounciness = _body.sharedMaterial.bounciness + Gameplay.Upgrades.Instance.GetBouncinessIncrementForCurrentLevel();
         material.friction = _body.sharedMaterial.friction;
         _body.sharedMaterial = material;
 

@@ -27,7 +27,7 @@ namespace Gameplay {
             return LinearDragFactors[Level];
         }
 
-        public float GetBouncinessIncrementForcurrentLevel() {
+        public float GetBouncinessIncrementForCurrentLevel() {
             return BouncinessIncrements[Level];
         }
 
