@@ -73,6 +73,7 @@ public struct Color {
 }
 
 public static class Mathf {
+    public const float Rad2Deg = 57.29578f;
     public static float Abs(float f) => Math.Abs(f);
     public static float Min(float a, float b) => Math.Min(a, b);
     public static float Max(float a, float b) => Math.Max(a, b);

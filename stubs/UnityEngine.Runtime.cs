@@ -127,7 +127,7 @@ public class Rigidbody2D : Component {
         velocity += force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
 
     public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) =>
-        angularVelocity += torque * 57.29578f * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
+        angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
 
     internal void Step(float dt) {
         if (!simulated || isKinematic) {

@@ -264,7 +264,7 @@ public class GameTests {
         Program.Frames(20);
         RotationController[] followers = Ball.GetComponentsInChildren<RotationController>();
         Assert.Equal(Ball.transform.position.y, followers[0].transform.position.y, 3);
-        Assert.Equal(Mathf.Atan2(Body.velocity.y, Body.velocity.x) * 57.29578f, followers[0].transform.rotation.eulerAngles.z, 2);
+        Assert.Equal(Mathf.Atan2(Body.velocity.y, Body.velocity.x) * Mathf.Rad2Deg, followers[0].transform.rotation.eulerAngles.z, 2);
         Assert.Equal(Ball.transform.rotation.eulerAngles.z, followers[1].transform.rotation.eulerAngles.z, 2);
     }
 

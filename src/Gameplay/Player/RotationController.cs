@@ -27,14 +27,14 @@ namespace Gameplay.Player {
         private void Update() {
             if (_type == Type.WithVelocity) {
                 float angle;
-                // Mathf.Atan2 accounts for the negative x cases, and *57.29578 converts the result to degrees
+                // Mathf.Atan2 accounts for the negative x cases, and Mathf.Rad2Deg converts the result to degrees
                 if (_playerBody.velocity.x >= 0) {
                     angle = Mathf.Atan2(_playerBody.velocity.y, _playerBody.velocity.x);   
                 }
                 else {
                     angle = Mathf.Atan2(-_playerBody.velocity.y, -_playerBody.velocity.x);
                 }
-                transform.rotation = Quaternion.Euler(0, 0, angle * 57.29578f + _startRotation.eulerAngles.z);
+                transform.rotation = Quaternion.Euler(0, 0, angle * Mathf.Rad2Deg + _startRotation.eulerAngles.z);
             }
             else if (_type == Type.WithPhysics) {
                 transform.rotation = _playerTransform.rotation;
